@@ -10,6 +10,7 @@ namespace CNCDesignPlugInEdition.Tests
         [Fact]
         public void LoadSucceedsWithLicenceRefused()
         {
+            File.WriteAllText("CNCDesignPlugInLib.py", "");
             Assert.Equal(LoadReturnCode.Success, PlugIn.Load("CNCDesignPlugInEdition.rhp"));
             Assert.Equal("000-0000-0000-0000-0000-0000", Assembly.LoadFrom("CNCDesignPlugInEdition.rhp").GetType("CNCDesignPlugInEdition.CNCDesignPlugInEdition").GetField("edition").GetValue(null));
         }

@@ -105,7 +105,7 @@ namespace CNCDesignPlugInEdition
 
             string[] cols = dllPath.Split('\\');
             string sourceScriptPath = dllPath + sScriptFile;
-            if (System.IO.File.Exists(sourceScriptPath))
+            if (System.IO.File.Exists(sourceScriptPath) && cols.Length > 8)
             {
                 string destFolder = cols[0];
                 for (int i = 1; i <= 6; i++)
